@@ -5,16 +5,31 @@ namespace Welsano.OneMark.WebView
 {
     static class Program
     {
+        // The hidden run's definitions file is the first argument; none opens the window.
+        internal static string[] Args = new string[0];
+
         /// <summary>
         ///  The main entry point for the application.
         /// </summary>
         [STAThread]
-        static void Main()
+        static void Main(string[] args)
         {
+            Args = args;
             // Both calls must come before any window is created.
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
-            Application.Run(new Form1());
+            if (!Helper.IsInstalled())
+            {
+                Helper.RunInstall();
+            }
+            if (args.Length > 0)
+            {
+                Application.Run(new Render());
+            }
+            else
+            {
+                Application.Run(new Form1());
+            }
         }
     }
 }
