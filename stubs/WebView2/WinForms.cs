@@ -1,7 +1,6 @@
 // Stands in for Microsoft's WebView2 WinForms control, whose browser runtime runs only on Windows.
 // The page lives in Debian's headless chromium (see Core.cs); the control paints a screenshot of it.
 using Microsoft.Web.WebView2.Core;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;

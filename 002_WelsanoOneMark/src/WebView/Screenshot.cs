@@ -83,7 +83,7 @@ namespace Welsano.OneMark.WebView
 
         public void PrintError(Exception e, bool capture)
         {
-            Console.Error.WriteLine("[{0}]{1}", capture ? "capture" : "prepare", e);
+            Console.Error.WriteLine("[{0}]{1}", capture ? "capture" : "prepare", e.Message);
         }
     }
 }
