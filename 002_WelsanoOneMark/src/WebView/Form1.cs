@@ -34,10 +34,13 @@ namespace Welsano.OneMark.WebView
             try
             {
                 // Caught so a failed render does not escape this async void handler as an
-                // unhandled exception.
+                // unhandled exception; the user is told why it failed.
                 await shot.RenderDiagram (source, type);
             }
-            catch { }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+            }
         }
     }
 }

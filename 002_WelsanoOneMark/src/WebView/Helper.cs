@@ -48,13 +48,17 @@ namespace Welsano.OneMark.WebView
             }
 
             // The task completes with the installer's exit code once Exited fires. That event is
-            // raised only after EnableRaisingEvents is set.
-            var process = Process.Start(Path.Combine(Cwd, "webview2.exe"), args);
+            // raised only after EnableRaisingEvents is set. Waiting there lets the last error lines
+            // reach the log before the process is released.
+            var process = Process.Start(new ProcessStartInfo(Path.Combine(Cwd, "webview2.exe"), args) { UseShellExecute = false, RedirectStandardError = true });
+            process.ErrorDataReceived += Process_ErrorDataReceived;
+            process.BeginErrorReadLine();
             process.Exited += (sender, e) => {
+                process.WaitForExit();
                 promise.SetResult(process.ExitCode);
+                process.Dispose();
             };
             process.EnableRaisingEvents = true;
-            process.ErrorDataReceived += Process_ErrorDataReceived;
             return promise.Task;
         }
 
