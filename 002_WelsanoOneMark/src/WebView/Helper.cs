@@ -18,7 +18,7 @@ namespace Welsano.OneMark.WebView
         /// The installer webview2.exe is looked up beside this assembly, not in the current working
         /// directory.
         /// </summary>
-        private static string Cwd = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
+        internal static string Cwd = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         public static bool IsInstalled(){
             try
             {

@@ -3,7 +3,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
 using System.IO;
-using System.Reflection;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using Welsano.OneMark.Public;
@@ -38,8 +37,7 @@ namespace Welsano.OneMark.WebView
             wv2.CoreWebView2.AddHostObjectToScript("bridge", new Bridge(this));
             wv2.CoreWebView2.WindowCloseRequested += (sender, e) => Application.Exit();
             // The page lies beside the exe, like Helper's installer.
-            string dir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
-            wv2.CoreWebView2.Navigate(new Uri(Path.Combine(dir, "index.html")).AbsoluteUri);
+            wv2.CoreWebView2.Navigate(new Uri(Path.Combine(Helper.Cwd, "index.html")).AbsoluteUri);
         }
 
         /// <summary>
