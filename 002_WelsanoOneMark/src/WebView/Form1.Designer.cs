@@ -58,7 +58,7 @@ namespace Welsano.OneMark.WebView
             this.reloadBtn.TabIndex = 1;
             this.reloadBtn.Text = "reload";
             this.reloadBtn.UseVisualStyleBackColor = true;
-            this.reloadBtn.Click += new System.EventHandler(this.button1_Click);
+            this.reloadBtn.Click += new System.EventHandler(this.reloadBtn_Click);
             // 
             // sourceBox
             // 

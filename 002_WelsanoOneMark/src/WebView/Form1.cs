@@ -20,7 +20,7 @@ namespace Welsano.OneMark.WebView
             shot.LoadLocal();
         }
 
-        private async void button1_Click(object sender, EventArgs e)
+        private async void reloadBtn_Click(object sender, EventArgs e)
         {
             wv2.Reload();
         }
