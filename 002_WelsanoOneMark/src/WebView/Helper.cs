@@ -18,7 +18,7 @@ namespace Welsano.OneMark.WebView
         /// The installer webview2.exe is looked up beside this assembly, not in the current working
         /// directory.
         /// </summary>
-        internal static string Cwd = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
+        internal static string AssemblyDir = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         public static bool IsInstalled(){
             try
             {
@@ -35,7 +35,7 @@ namespace Welsano.OneMark.WebView
 
         public static int RunInstall()
         {
-            return ExecSync(Path.Combine(Cwd, "webview2.exe"), " /install");
+            return ExecSync(Path.Combine(AssemblyDir, "webview2.exe"), " /install");
         }
 
         public static Task<int> InstallAsync(bool silent = false)
@@ -50,7 +50,7 @@ namespace Welsano.OneMark.WebView
             // The task completes with the installer's exit code once Exited fires. That event is
             // raised only after EnableRaisingEvents is set. Waiting there lets the last error lines
             // reach the log before the process is released.
-            var process = Process.Start(new ProcessStartInfo(Path.Combine(Cwd, "webview2.exe"), args) { UseShellExecute = false, RedirectStandardError = true });
+            var process = Process.Start(new ProcessStartInfo(Path.Combine(AssemblyDir, "webview2.exe"), args) { UseShellExecute = false, RedirectStandardError = true });
             process.ErrorDataReceived += Process_ErrorDataReceived;
             process.BeginErrorReadLine();
             process.Exited += (sender, e) => {

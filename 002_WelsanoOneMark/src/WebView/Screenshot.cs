@@ -37,7 +37,7 @@ namespace Welsano.OneMark.WebView
             wv2.CoreWebView2.AddHostObjectToScript("bridge", new Bridge(this));
             wv2.CoreWebView2.WindowCloseRequested += (sender, e) => Application.Exit();
             // The page lies beside the exe, like Helper's installer.
-            wv2.CoreWebView2.Navigate(new Uri(Path.Combine(Helper.Cwd, "index.html")).AbsoluteUri);
+            wv2.CoreWebView2.Navigate(new Uri(Path.Combine(Helper.AssemblyDir, "index.html")).AbsoluteUri);
         }
 
         /// <summary>
