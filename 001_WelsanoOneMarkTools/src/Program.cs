@@ -5,7 +5,7 @@ namespace Welsano.OneMark.Tools
         static void Main(string[] args)
         {
             // Constructing Acl does all the work; the instance itself is never used afterwards.
-            Acl acl = new Acl();
+            new Acl();
         }
     }
 }
