@@ -26,7 +26,18 @@ namespace Welsano.OneMark.Tests
             var context = new TaskCompletionSource<SynchronizationContext>();
             var thread = new Thread(() =>
             {
-                context.SetResult(new WindowsFormsSynchronizationContext());
+                // The test host drops a thread's unhandled exception, so one that keeps the UI from
+                // starting, such as an X display that can't be opened, fails the tests here instead
+                // of leaving them waiting.
+                try
+                {
+                    context.SetResult(new WindowsFormsSynchronizationContext());
+                }
+                catch (Exception e)
+                {
+                    context.SetException(e);
+                    return;
+                }
                 Application.Run();
             });
             thread.IsBackground = true;
